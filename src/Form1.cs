@@ -454,10 +454,10 @@ namespace BookmarkSync
                             cmd.CommandText = "SELECT * FROM bookmarks WHERE url = @url";
                             cmd.Parameters.AddWithValue("@url", urlmo ?? "");
                             reader = cmd.ExecuteReader();
-                            // A new row is inserted only when the lookup by url yields DBNull.
-                            // This is what keeps an address already in the backup from being added
-                            // twice.
-                            if (Information.IsDBNull(reader["url"]))
+                            // A new row is inserted only when the lookup by url finds no row (or a
+                            // DBNull url). This is what keeps an address already in the backup from
+                            // being added twice.
+                            if (!reader.Read() || Information.IsDBNull(reader["url"]))
                             {
                                 cmd2.CommandText = "INSERT INTO bookmarks (title, url, visits, date, created, description, bookmark, favicon) VALUES (@title, @url, @visits, @date, @created, @description, @bookmark, @favicon)";
                                 cmd2.Parameters.AddWithValue("@title", namemo ?? "");
@@ -645,7 +645,7 @@ namespace BookmarkSync
                             // value left over from the previous entry.
                             cmd.Parameters.AddWithValue("@url", Url ?? "");
                             reader = cmd.ExecuteReader();
-                            if (Information.IsDBNull(reader["url"]))
+                            if (!reader.Read() || Information.IsDBNull(reader["url"]))
                             {
                                 cmd2.CommandText = "INSERT INTO bookmarks (title, url, visits, date, created, description, bookmark, favicon) VALUES (@title, @url, @visits, @date, @created, @description, @bookmark, @favicon)";
                                 cmd2.Parameters.AddWithValue("@title", Title ?? "");
