@@ -291,10 +291,10 @@ namespace BookmarkSync
         public string Title;
         public string Url;
         public string Created2;
-        public string visits;
-        public string dates;
+        public string visits = "0";
+        public string dates = "0";
         public string description;
-        public string bookmark;
+        public string bookmark = "1";
         public string favicon;
 
         public string ZipFile;
@@ -355,7 +355,7 @@ namespace BookmarkSync
             {
                 // The open is wrapped because a bad path in the text box must abort the whole run
                 // before the database is opened or the archive is changed.
-                m_fStream = new FileStream(sfilename, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read);
+                m_fStream = new FileStream(sfilename, FileMode.Open, FileAccess.Read, FileShare.Read);
             }
             catch (Exception exf)
             {
@@ -407,13 +407,13 @@ namespace BookmarkSync
                     string uz;
 
                     // Walks a JSON export that sits on one line. Each pass takes the text up to
-                    // the second "title" key as one node and then removes it from the front of h.
-                    // The loop stops once fewer than two "title" keys are left, so the last node
-                    // is never examined.
-                    while (h.IndexOf("\"title\"", dem + 8) != -1)
+                    // the second "title" key, or to the end for the last node, as one node and
+                    // then removes it from the front of h, until no "title" key is left.
+                    while (h.IndexOf("\"title\"") != -1)
                     {
                     dem = h.IndexOf("\"title\"");
                     int urs = h.IndexOf("\"title\"", dem + 8);
+                    if (urs == -1) urs = h.Length;
 
                     // Strings.Mid is 1-based. Taking urs characters from position 1 covers exactly
                     // the text before the next "title" key, so the "uri" search cannot spill into
@@ -435,7 +435,7 @@ namespace BookmarkSync
                             // The title is read from character 10 of the node up to the next ","
                             // separator. This relies on each node, after the previous one is
                             // removed, starting with its "title" value at that fixed offset.
-                            find_carka = h.IndexOf("\",\"", 10);
+                            find_carka = h.IndexOf("\",\"", 9);
                             namemo = Strings.Mid(h, 10, find_carka-9);
                             // Apostrophes are dropped from titles. The Opera branch does the same,
                             // so stored titles stay consistent whichever file type was imported.
@@ -486,7 +486,7 @@ namespace BookmarkSync
                         }//END if urlmo=http
                     }//END if URI
                     // Removing the consumed prefix makes the next pass see the following node as
-                    // the start of h. dem is then reused only as a search offset.
+                    // the start of h.
                     h = h.Remove(0, urs);
                     }
                     break;

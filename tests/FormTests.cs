@@ -50,7 +50,7 @@ namespace BookmarkSync.Tests
 			Form1 form = Run(dir, zip, adr);
 			Assert.Equal(new[] {
 				"Held|http://held.example.com/|||||1|",
-				"Firsts page|http://first.example.com/|||1230000001|First description||first.ico",
+				"Firsts page|http://first.example.com/|0|0|1230000001|First description|1|first.ico",
 				"Second|https://second.example.com/|0|0|1230000003||1|" }, Rows(zip));
 			Assert.EndsWith("Přidáno 2 záznamů.\r\nArchiv aktualizován.", form.status_txt.Text);
 			form.Dispose();
@@ -66,16 +66,48 @@ namespace BookmarkSync.Tests
 				+ "{\"title\":\"Menu\",\"id\":2,\"parent\":1,\"type\":\"text/x-moz-place-container\",\"children\":["
 				+ "{\"title\":\"Tom's page\",\"id\":3,\"parent\":2,\"type\":\"text/x-moz-place\",\"uri\":\"http://tom.example.com/\"},"
 				+ "{\"title\":\"Secure\",\"id\":4,\"parent\":2,\"type\":\"text/x-moz-place\",\"uri\":\"https://secure.example.com/\"},"
+				+ "{\"title\":\"\",\"id\":5,\"parent\":2,\"type\":\"text/x-moz-place\",\"uri\":\"http://untitled.example.com/\"},"
 				+ "{\"title\":\"Files\",\"id\":6,\"parent\":2,\"type\":\"text/x-moz-place\",\"uri\":\"ftp://files.example.com/\"},"
 				+ "{\"title\":\"Held\",\"id\":7,\"parent\":2,\"type\":\"text/x-moz-place\",\"uri\":\"http://held.example.com/\"},"
-				+ "{\"title\":\"Folder\",\"id\":8,\"parent\":2,\"type\":\"text/x-moz-place-container\",\"children\":[]}]}]}\n");
+				+ "{\"title\":\"Last\",\"id\":8,\"parent\":2,\"type\":\"text/x-moz-place\",\"uri\":\"http://last.example.com/\"}]}]}\n");
 			Form1 form = Run(dir, zip, json);
 			Assert.Equal(new[] {
 				"Held|http://held.example.com/|||||1|",
 				"Toms page|http://tom.example.com/|0|0|||1|",
-				"Secure|https://secure.example.com/|0|0|||1|" }, Rows(zip));
+				"Secure|https://secure.example.com/|0|0|||1|",
+				"|http://untitled.example.com/|0|0|||1|",
+				"Last|http://last.example.com/|0|0|||1|" }, Rows(zip));
 			Assert.EndsWith("Archiv aktualizován.", form.status_txt.Text);
 			form.Dispose();
+		}
+
+		[Fact]
+		public void MissingBookmarksFileStopsWithMessage()
+		{
+			string dir = NewFolder();
+			string zip = MakeBackup(dir);
+			byte[] before = File.ReadAllBytes(zip);
+			string missing = Path.Combine(dir, "missing.adr");
+			string title = null;
+			Timer timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				foreach (Form open in Application.OpenForms)
+				{
+					if (!(open is Form1))
+					{
+						timer.Stop();
+						title = open.Text;
+						open.Close();
+						return;
+					}
+				}
+			};
+			timer.Start();
+			Run(dir, zip, missing).Dispose();
+			Assert.Equal("Chyba !!!", title);
+			Assert.False(File.Exists(missing));
+			Assert.Equal(before, File.ReadAllBytes(zip));
 		}
 
 		private static string NewFolder()
