@@ -383,6 +383,8 @@ namespace BookmarkSync
             catch (Exception exx)
             {
                 Interaction.MsgBox("Nepodařilo se otevřít soubor databáze,\r\nprosím zkontrolujte cestu.", MsgBoxStyle.Critical, "Chyba !!!");
+                os.Close();
+                m_fStream.Close();
                 return;
             }
 
@@ -482,6 +484,9 @@ namespace BookmarkSync
                                 status_txt.ScrollToCaret();
                                 status_txt.Refresh();
                             }
+                            reader.Dispose();
+                            cmd.Dispose();
+                            cmd2.Dispose();
 
                         }//END if urlmo=http
                     }//END if URI
@@ -524,7 +529,7 @@ namespace BookmarkSync
                             while (flini != "")
                             {
                                 // Cte dalsi radky
-                                flin = os.ReadLine();
+                                flin = os.ReadLine() ?? "";
                                 // Test jestli se jedna o tag ID
                                 if (flin.IndexOf(sID) == 1)
                                 {
@@ -664,6 +669,9 @@ namespace BookmarkSync
                                 status_txt.ScrollToCaret();
                                 status_txt.Refresh();
                             }
+                            reader.Dispose();
+                            cmd.Dispose();
+                            cmd2.Dispose();
                             // These fields go back to their defaults after each entry, so a
                             // missing DESCRIPTION or ICONFILE line does not inherit the previous
                             // entry's value. ID, Title, Url and Created2 are not reset here.
@@ -676,9 +684,9 @@ namespace BookmarkSync
                     }
                     break;
             }
-            // Only the last pair of commands created in the loops is disposed here. The connection
-            // must be closed before UpdateZip so the database file is fully written when it is
-            // packed back.
+            // Each entry's reader and commands are disposed in the loops; these two calls cover
+            // the pair made before them. The connection must be closed before UpdateZip so the
+            // database file is fully written when it is packed back.
             cmd.Dispose();
             cmd2.Dispose();
             conn.Close();
