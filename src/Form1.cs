@@ -31,9 +31,7 @@ namespace BookmarkSync
         protected override void Dispose(bool disposing)
 		{
 			try {
-				// The non-short-circuit & still evaluates both sides, so this relies only on
-				// components being tested for null before Dispose is called.
-				if (disposing & components != null) {
+				if (disposing && components != null) {
 					components.Dispose();
 				}
 			}
@@ -606,13 +604,13 @@ namespace BookmarkSync
                                     case "ICONFILE":
                                         // Test jestli se jedna o tag ICON nebo ICONFILE (opera neco contuje?)
                                         // v icon se hleda jestli obsahuje v nazvu xx.gif
-                                        if ((flin.Substring(screated.Length + 3) == "Bookmark Unvisited"))
+                                        if ((flin.Substring(sicon.Length + 2) == "Bookmark Unvisited"))
                                         {
                                             favicon = "";
                                         }
                                         else
                                         {
-                                            favicon = flin.Substring(screated.Length + 3);
+                                            favicon = flin.Substring(sicon.Length + 2);
                                         }
                                         break;
                                     case "DESCRIPTION":
