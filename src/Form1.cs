@@ -298,7 +298,7 @@ namespace BookmarkSync
         public string ZipFile;
         public string AppDir;
         public string directory;
-        public object db_file;
+        public string db_file;
         public int citac;
         public string sfilename;
         public int find_carka;
@@ -355,7 +355,7 @@ namespace BookmarkSync
                 // before the database is opened or the archive is changed.
                 m_fStream = new FileStream(sfilename, FileMode.Open, FileAccess.Read, FileShare.Read);
             }
-            catch (Exception exf)
+            catch (Exception)
             {
                 Interaction.MsgBox("Nepodařilo se otevřít soubor záložek,\r\nProsím zkontrolujte cestu.", MsgBoxStyle.Critical, "Chyba !!!");
                 return;
@@ -378,7 +378,7 @@ namespace BookmarkSync
                 conn.ConnectionString = "Data Source=" + db_file + ";";
                 conn.Open();
             }
-            catch (Exception exx)
+            catch (Exception)
             {
                 Interaction.MsgBox("Nepodařilo se otevřít soubor databáze,\r\nprosím zkontrolujte cestu.", MsgBoxStyle.Critical, "Chyba !!!");
                 os.Close();
@@ -521,8 +521,8 @@ namespace BookmarkSync
                         if (flin.IndexOf(test) != -1)
                         {
                             // 2x nulova promenna pro jejich zneplatneni
-                            iprvni = Convert.ToString(0);
-                            flini = Convert.ToString(0);
+                            iprvni = "0";
+                            flini = "0";
                             // Cyklus dokud Flini neni ""
                             while (flini != "")
                             {
@@ -572,9 +572,7 @@ namespace BookmarkSync
                                 // If no tag matched, iprvni still holds "nic" from the previous
                                 // line. It then matches no case, so unknown lines are ignored. A
                                 // blank line sets it to "" and ends the entry.
-                                string gh = iprvni;
-
-                                switch (gh)
+                                switch (iprvni)
                                 {
                                     case "ID":
                                         // Test jestli se jedna o tag id
@@ -673,10 +671,10 @@ namespace BookmarkSync
                             // These fields go back to their defaults after each entry, so a
                             // missing DESCRIPTION or ICONFILE line does not inherit the previous
                             // entry's value. ID, Title, Url and Created2 are not reset here.
-                            visits = Convert.ToString(0);
-                            dates = Convert.ToString(0);
+                            visits = "0";
+                            dates = "0";
                             description = "";
-                            bookmark = Convert.ToString(1);
+                            bookmark = "1";
                             favicon = "";
                         }
                     }
@@ -717,7 +715,7 @@ namespace BookmarkSync
 
             // Initialize ZipForge object
             ZipForge zipf = new ZipForge();
-            ZipFile = Conversions.ToString(db_file); // Path to zipped backup
+            ZipFile = db_file; // Path to zipped backup
 
             zipf.FileName = ZipFile;
             zipf.OpenArchive(FileMode.Open);
