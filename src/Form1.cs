@@ -193,15 +193,15 @@ namespace BookmarkSync
                 // Each button setter detaches the handler from the old control and attaches it to
                 // the new one. Assigning the property in InitializeComponent therefore wires the
                 // Click event, and assigning it again never leaves the handler attached twice.
-                System.EventHandler value2 = new System.EventHandler(Button1_Click);
+                System.EventHandler handler = new System.EventHandler(Button1_Click);
                 if (_Button1 !=null)
                 {
-                    _Button1.Click -= value2;
+                    _Button1.Click -= handler;
                           }
                 _Button1 = value;
                 if (_Button1 !=null)
                 {
-                    _Button1.Click += value2;
+                    _Button1.Click += handler;
                           }
             }
         }
@@ -212,15 +212,15 @@ namespace BookmarkSync
                 return _Button2;
             }
             set {
-                System.EventHandler value2 = new System.EventHandler(Button2_Click);
+                System.EventHandler handler = new System.EventHandler(Button2_Click);
                 if (_Button2 !=null)
                 {
-                    _Button2.Click -= value2;
+                    _Button2.Click -= handler;
                           }
                 _Button2 = value;
                 if (_Button2 !=null)
                 {
-                    _Button2.Click += value2;
+                    _Button2.Click += handler;
                           }
             }
         }
@@ -251,15 +251,15 @@ namespace BookmarkSync
                 return _Button3;
             }
             set {
-                System.EventHandler value2 = new System.EventHandler(Button3_Click);
+                System.EventHandler handler = new System.EventHandler(Button3_Click);
                 if (_Button3 !=null)
                 {
-                    _Button3.Click -= value2;
+                    _Button3.Click -= handler;
                           }
                 _Button3 = value;
                 if (_Button3 !=null)
                 {
-                    _Button3.Click += value2;
+                    _Button3.Click += handler;
                           }
             }
         }
@@ -345,7 +345,7 @@ namespace BookmarkSync
             string iprvni;
             string flini;
             string flin;
-            string j;
+            string sheader;
 
             // Create file stream for input.
             FileStream m_fStream;
@@ -395,8 +395,8 @@ namespace BookmarkSync
                     string h;
 
                     h = os.ReadLine();
-                    int dem = 0;
-                    int add = 0;
+                    int find_title = 0;
+                    int visits2 = 0;
                     int cas = 0;
                     string description2 = "";
                     int bookmark2 = 1;
@@ -411,14 +411,14 @@ namespace BookmarkSync
                     // then removes it from the front of h, until no "title" key is left.
                     while (h.IndexOf("\"title\"") != -1)
                     {
-                    dem = h.IndexOf("\"title\"");
-                    int urs = h.IndexOf("\"title\"", dem + 8);
-                    if (urs == -1) urs = h.Length;
+                    find_title = h.IndexOf("\"title\"");
+                    int find_next_title = h.IndexOf("\"title\"", find_title + 8);
+                    if (find_next_title == -1) find_next_title = h.Length;
 
-                    // Strings.Mid is 1-based. Taking urs characters from position 1 covers exactly
-                    // the text before the next "title" key, so the "uri" search cannot spill into
-                    // the following node.
-                    uz = Strings.Mid(h, 1, urs);
+                    // Strings.Mid is 1-based. Taking find_next_title characters from position 1
+                    // covers exactly the text before the next "title" key, so the "uri" search
+                    // cannot spill into the following node.
+                    uz = Strings.Mid(h, 1, find_next_title);
                     if (uz.IndexOf("\"uri\"") != -1)
                     {
                         // The +8 steps past the "uri" key, its colon and the opening quote.
@@ -465,7 +465,7 @@ namespace BookmarkSync
                                 // The JSON branch always stores zero visits, zero date, an empty
                                 // created value, an empty description, bookmark 1 and an empty
                                 // favicon. Only the title and url come from the export.
-                                cmd2.Parameters.AddWithValue("@visits", Convert.ToString(add));
+                                cmd2.Parameters.AddWithValue("@visits", Convert.ToString(visits2));
                                 cmd2.Parameters.AddWithValue("@date", Convert.ToString(cas));
                                 cmd2.Parameters.AddWithValue("@created", datemo);
                                 cmd2.Parameters.AddWithValue("@description", description2);
@@ -476,9 +476,9 @@ namespace BookmarkSync
                                 // The caret is placed just past the old text so ScrollToCaret
                                 // shows the newly added line. Refresh repaints the box during the
                                 // loop, which would otherwise block repainting.
-                                int tlas2 = status_txt.TextLength + 1;
+                                int caret2 = status_txt.TextLength + 1;
                                 status_txt.Text = status_txt.Text + "Vložen záznam " + Convert.ToString(citac) + " - Url - " + urlmo + "\r\n";
-                                status_txt.SelectionStart = tlas2;
+                                status_txt.SelectionStart = caret2;
                                 status_txt.ScrollToCaret();
                                 status_txt.Refresh();
                             }
@@ -490,16 +490,16 @@ namespace BookmarkSync
                     }//END if URI
                     // Removing the consumed prefix makes the next pass see the following node as
                     // the start of h.
-                    h = h.Remove(0, urs);
+                    h = h.Remove(0, find_next_title);
                     }
                     break;
                 default:
                     // Cte radek po radku
                     flin = os.ReadLine();
-                    j = "Opera Hotlist version 2.0";
+                    sheader = "Opera Hotlist version 2.0";
 
                     // prvni radek se testuje zdali je ve spravnem formatu
-                    if (flin.IndexOf(j) == -1)
+                    if (flin.IndexOf(sheader) == -1)
                     {
                         Interaction.MsgBox("Soubor " + sfilename + " není souborem záložek opery.\r\nVyberte správný soubor.", MsgBoxStyle.Critical, "Chyba !!!");
                         return;
@@ -659,9 +659,9 @@ namespace BookmarkSync
                                 cmd2.Parameters.AddWithValue("@favicon", favicon ?? "");
                                 cmd2.ExecuteNonQuery();
                                 citac += 1;
-                                int tlas = status_txt.TextLength + 1;
+                                int caret = status_txt.TextLength + 1;
                                 status_txt.Text = status_txt.Text + "Vložen záznam " + Convert.ToString(citac) + " - Url - " + Url + "\r\n";
-                                status_txt.SelectionStart = tlas;
+                                status_txt.SelectionStart = caret;
                                 status_txt.ScrollToCaret();
                                 status_txt.Refresh();
                             }
