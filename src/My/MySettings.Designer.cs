@@ -49,7 +49,7 @@ namespace BookmarkSync.My
         }
 				private static bool addedHandler;
 
-		private static object addedHandlerLockObject = global::System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(new object());
+		private static object addedHandlerLockObject = new object();
 
 		private static MySettings defaultInstance = ((MySettings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new MySettings())));
 	}
