@@ -502,6 +502,9 @@ namespace BookmarkSync
                     if (flin.IndexOf(sheader) == -1)
                     {
                         Interaction.MsgBox("Soubor " + sfilename + " není souborem záložek opery.\r\nVyberte správný soubor.", MsgBoxStyle.Critical, "Chyba !!!");
+                        conn.Close();
+                        os.Close();
+                        m_fStream.Close();
                         return;
                     }
 
